@@ -21,9 +21,7 @@ namespace Swan.IPCAS.Server.Core.Extensions
 
         public static void LogByteMessage(this ILogger logger, string message, byte[] byteMessage)
         {
-            // The array is full length, but only the first 50 entries are filled, so the rest join
-            // as empty strings.
-            var array = new string[byteMessage.Length];
+            var array = new string[byteMessage.Length > 50 ? 50 : byteMessage.Length];
             for (int i = 0; i < (byteMessage.Length > 50 ? 50 : byteMessage.Length); i++)
             {
                 // Example: byte 0x0A becomes "0A".
