@@ -109,7 +109,7 @@ public static class SortListExtension
         if (notNullCount < 2) return;
         try
         {
-            recursive(list, 0, notNullCount, pInfo);
+            recursive(list, 0, notNullCount - 1, pInfo);
         }
         catch
         {
@@ -128,7 +128,7 @@ public static class SortListExtension
         if (notNullCount < 2) return;
         try
         {
-            recursiveDescending(list, 0, notNullCount, pInfo);
+            recursiveDescending(list, 0, notNullCount - 1, pInfo);
         }
         catch
         {
@@ -313,10 +313,10 @@ public static class SortListExtension
                 }
         }
 
-        //只有一个值满足条件
-        if (checkValueI == null && i > 0)
+        // The loop stops at i == j without checking that item; count it when it has a value.
+        if (!string.IsNullOrEmpty(propertyInfo.GetValue(list[i])?.ToString()))
         {
-            return i - 1;
+            i++;
         }
 
         return i;
