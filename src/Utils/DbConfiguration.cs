@@ -24,9 +24,9 @@ namespace Swan.IPCAS.Server.Core.Utils
         /// </summary>
         public static bool WriteSqliteConnectInfo()
         {
-            if (!Directory.Exists(DatabaseDir))
+            if (!Directory.Exists(JsonHandler.basePath + DatabaseDir))
             {
-                Directory.CreateDirectory(DatabaseDir);
+                Directory.CreateDirectory(JsonHandler.basePath + DatabaseDir);
             }
 
             var sqlconn = new ConnectInfo
