@@ -17,7 +17,9 @@ namespace Swan.IPCAS.Server.Core.Extensions
         {
             services.AddScoped<IDongleService, DongleService>();
             // Builds a temporary provider only to resolve the service once during registration.
-            var dongle = services.BuildServiceProvider().CreateScope().ServiceProvider.GetRequiredService<IDongleService>();
+            using var provider = services.BuildServiceProvider();
+            using var scope = provider.CreateScope();
+            var dongle = scope.ServiceProvider.GetRequiredService<IDongleService>();
             if (dongle is not null) dongle.SetDogEnable();
             return dongle;
         }

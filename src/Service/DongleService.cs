@@ -99,9 +99,7 @@ public class DongleService : IDongleService
     /// <returns></returns>
     public bool Encrypt(ref string sourceString)
     {
-        // Assigns sourceString before the null check, so on failure the ref argument can already
-        // be null.
-        var str = sourceString = PasswordEncoder.Encode(sourceString);
+        var str = PasswordEncoder.Encode(sourceString);
         if (str == null) return false;
         sourceString = str;
         return true;
