@@ -1,5 +1,4 @@
 using Swan.IPCAS.Server.Core.Objects;
-using Swan.IPCAS.Server.Core.Utils;
 using System;
 using System.IO;
 using System.Linq;
@@ -36,10 +35,10 @@ namespace Swan.IPCAS.Server.Core.Utils
                 AppVersion = AppVersion
             };
 
-            var temp1 = JsonHandler.ToJsonString(sqlconn);
-            var temp2 = CustomEncrypter.Encrypt(temp1);
+            var json = JsonHandler.ToJsonString(sqlconn);
+            var encrypted = CustomEncrypter.Encrypt(json);
 
-            return JsonHandler.ToJsonFile(temp2, DBInfoFile);
+            return JsonHandler.ToJsonFile(encrypted, DBInfoFile);
         }
 
         /// <summary>
@@ -47,10 +46,10 @@ namespace Swan.IPCAS.Server.Core.Utils
         /// </summary>
         public static bool WriteMysqlConnectInfo(ConnectInfo connect)
         {
-            var temp1 = JsonHandler.ToJsonString(connect);
-            var temp2 = CustomEncrypter.Encrypt(temp1);
+            var json = JsonHandler.ToJsonString(connect);
+            var encrypted = CustomEncrypter.Encrypt(json);
 
-            return JsonHandler.ToJsonFile(temp2, DBInfoFile);
+            return JsonHandler.ToJsonFile(encrypted, DBInfoFile);
         }
 
         /// <summary>
@@ -60,9 +59,9 @@ namespace Swan.IPCAS.Server.Core.Utils
         {
             try
             {
-                var temp1 = JsonHandler.FromJsonFile<string>(DBInfoFile);
-                var temp2 = CustomEncrypter.Decrypt(temp1);
-                var ret = JsonHandler.FromJson<ConnectInfo>(temp2);
+                var encrypted = JsonHandler.FromJsonFile<string>(DBInfoFile);
+                var json = CustomEncrypter.Decrypt(encrypted);
+                var ret = JsonHandler.FromJson<ConnectInfo>(json);
 
                 if (ret == null) throw new Exception();
                 return ret;
@@ -138,8 +137,7 @@ namespace Swan.IPCAS.Server.Core.Utils
                 var sqlpath = GetSqliteFilePath();
                 var fileInfo = new FileInfo(sqlpath);
                 if (fileInfo?.Directory?.Exists != true) fileInfo.Directory.Create();
-                var connstr1 = "Data Source=" + sqlpath;
-                connstr = new SqliteConnectionStringBuilder(connstr1)
+                connstr = new SqliteConnectionStringBuilder("Data Source=" + sqlpath)
                 {
                     Mode = SqliteOpenMode.ReadWriteCreate,
                    
