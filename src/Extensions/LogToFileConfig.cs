@@ -22,7 +22,7 @@ namespace Swan.IPCAS.Server.Core.Extensions
         public static void LogByteMessage(this ILogger logger, string message, byte[] byteMessage)
         {
             var array = new string[byteMessage.Length > 50 ? 50 : byteMessage.Length];
-            for (int i = 0; i < (byteMessage.Length > 50 ? 50 : byteMessage.Length); i++)
+            for (int i = 0; i < array.Length; i++)
             {
                 // Example: byte 0x0A becomes "0A".
                 array[i] = Convert.ToString(byteMessage[i], 16).PadLeft(2, '0').ToUpper();
