@@ -25,8 +25,7 @@ public static class JsonHandler
         using var jsonTextReader = new JsonTextReader(sr);
         try
         {
-            var ret = (T)ser.Deserialize(jsonTextReader, typeof(T));
-            return ret;
+            return (T)ser.Deserialize(jsonTextReader, typeof(T));
         }
         catch
         {
@@ -64,17 +63,17 @@ public static class JsonHandler
 
     public static Dictionary<string, object> JsonToDictionary(string json)
     {
-        var dir = new Dictionary<string, object>();
+        var dictionary = new Dictionary<string, object>();
         try
         {
-            dir = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
+            dictionary = Newtonsoft.Json.JsonConvert.DeserializeObject<Dictionary<string, object>>(json);
         }
         catch (Exception exp)
         {
             Debug.WriteLine(exp.Message);
         }
 
-        return dir;
+        return dictionary;
     }
 
     /// <summary>

@@ -12,8 +12,7 @@ public class PasswordEncoder
         try
         {
             if (src == null) return null;
-            var ret = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(src));
-            return ret;
+            return Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(src));
         }
         catch
         {
@@ -26,8 +25,7 @@ public class PasswordEncoder
         try
         {
             if (src == null) return null;
-            var ret = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(src));
-            return ret;
+            return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(src));
         }
         catch
         {
