@@ -57,14 +57,14 @@ namespace Swan.IPCAS.Server.Core.Extensions
 
             services.AddAuthentication()
             .AddJwtBearer(option =>
-                option.TokenValidationParameters = new Microsoft.IdentityModel.Tokens.TokenValidationParameters()
+                option.TokenValidationParameters = new TokenValidationParameters()
                 {
                     ValidateActor = false,
                     ValidateLifetime = true,
 
                     ValidIssuer = claim,
                     ValidAudience = claim,
-                    IssuerSigningKey = new Microsoft.IdentityModel.Tokens.SymmetricSecurityKey(Encoding.UTF8.GetBytes(guidString))
+                    IssuerSigningKey = new SymmetricSecurityKey(Encoding.UTF8.GetBytes(guidString))
                 }
             );
 
